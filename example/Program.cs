@@ -26,11 +26,7 @@ while ((line = Console.ReadLine()) != null)
             case "leave": foreach (var h in scene.loginButton.GetComponents<IPointerExitHandler>()) h.OnPointerExit(new PointerEventData()); break;
             case "username": scene.keyboard.m_userNameKeyboard.onClick.Invoke(); break;
             case "password": scene.keyboard.m_passwordKeyboard.onClick.Invoke(); break;
-            case "type":
-                var panel = new[] { scene.usernamePanel, scene.passwordPanel }.FirstOrDefault(p => p.activeSelf);
-                if (panel == null) Console.WriteLine("no keyboard panel is open");
-                else foreach (var key in line.Trim().Substring(4).Trim()) panel.GetComponent<KeyboardInputManager>().OnKeyPressed(key.ToString());
-                break;
+            case "type": if (!scene.Type(line.Trim().Substring(4).Trim())) Console.WriteLine("no keyboard panel is open"); break;
             case "hide": scene.keyboard.HideAllKeyboards(); break;
             case "combined": scene.login.useCombined = On(); break;
             case "preview": scene.login.showPasswordPreview = On(); break;
@@ -107,6 +103,16 @@ public class LoginScene
         Make<NetworkConnectivity>("NetworkConnectivity");
         PlayerLoop.Load();
         return s;
+    }
+
+    // Presses text's keys on the open keyboard panel; false when no panel is open.
+    public bool Type(string text)
+    {
+        var panel = new[] { usernamePanel, passwordPanel }.FirstOrDefault(p => p.activeSelf);
+        if (panel == null) return false;
+        var keys = panel.GetComponent<KeyboardInputManager>();
+        foreach (var key in text) keys.OnKeyPressed(key.ToString());
+        return true;
     }
 
     static T Make<T>(string name) where T : MonoBehaviour, new() => new GameObject(name).AddComponent<T>();

@@ -26,11 +26,6 @@ public class LoginSceneTests
         for (; frames > 0; frames--) PlayerLoop.Frame(step);
     }
 
-    static void Type(GameObject panel, string text)
-    {
-        foreach (var key in text) panel.GetComponent<KeyboardInputManager>().OnKeyPressed(key.ToString());
-    }
-
     [Fact]
     public void Loader_TurnsClockwiseByTheSameAngleAtAnyFrameRate()
     {
@@ -166,25 +161,25 @@ public class LoginSceneTests
         var login = scene.login;
         login.useCombined = true;
         Run(1);
-        Type(scene.usernamePanel, "ann");
+        scene.Type("ann");
         Run(1);
         Assert.Equal("ann", login.combinedUsernameInput.text);
         Assert.Equal("ann", login.finalUsernamePreview.text);
 
         scene.keyboard.m_passwordKeyboard.onClick.Invoke();
-        Type(scene.passwordPanel, "pw1");
+        scene.Type("pw1");
         Run(1);
         Assert.Equal("***", login.passwordInput.text);
         Assert.Equal("pw1", login.combinedPasswordInput.text);
         Assert.Equal("***", login.finalPasswordPreview.text);
 
         login.showPasswordPreview = true;
-        Type(scene.passwordPanel, "x");
+        scene.Type("x");
         Run(1);
         Assert.Equal("pw1x", login.finalPasswordPreview.text);
 
         login.useCombined = false;
-        Type(scene.passwordPanel, "y");
+        scene.Type("y");
         Run(1);
         Assert.Equal("pw1x", login.combinedPasswordInput.text);
         Assert.Equal("pw1x", login.finalPasswordPreview.text);
