@@ -46,13 +46,20 @@ public class PlayerLocation : MonoBehaviour
         }
 
         Input.location.Start();
-        // Up to ten one-second waits, so about ten seconds pass before the status check below.
+        // Up to ten one-second waits, so about ten seconds pass before the status checks below.
         int maxWait = 10;
 
         while (Input.location.status == LocationServiceStatus.Initializing && maxWait > 0)
         {
             yield return new WaitForSeconds(1);
             maxWait--;
+        }
+
+        if (Input.location.status == LocationServiceStatus.Initializing)
+        {
+            Debug.LogError("Timed out initializing location services.");
+            Input.location.Stop();
+            yield break;
         }
 
         if (Input.location.status == LocationServiceStatus.Failed)

@@ -111,7 +111,7 @@ public class LoginSceneTests
     }
 
     [Fact]
-    public void PlayerLocation_WithLocationOffOrAFailingDevice_LogsTheError()
+    public void PlayerLocation_WithLocationOffAFailingOrASilentDevice_LogsTheError()
     {
         Input.location.isEnabledByUser = false;
         Run(1);
@@ -125,6 +125,11 @@ public class LoginSceneTests
         Input.location.Fail();
         Run(120);
         Assert.Contains("Failed to obtain location.", log.ToString());
+
+        scene.playerLocation.GetPlayerLocation();
+        Run(700);
+        Assert.Contains("Timed out initializing location services.", log.ToString());
+        Assert.Equal(LocationServiceStatus.Stopped, Input.location.status);
         Assert.DoesNotContain("Latitude", log.ToString());
     }
 
